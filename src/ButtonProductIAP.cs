@@ -7,7 +7,7 @@ public class ButtonProductIAP : MonoBehaviour {
         // A Russian language code swaps all three labels to the Russian font. The renderer
         // material is swapped as well, because a TextMesh draws with its renderer's material, not
         // with the font alone.
-        if (IxviRo.GetInstance().GetApplicationLanguaje() == "ru")
+        if (BxAds.GetInstance().GetApplicationLanguaje() == "ru")
         {
             _priceLabel.font = Game.Instance.getPrefabsList().RussianFont;
             _titleLabel.font = Game.Instance.getPrefabsList().RussianFont;

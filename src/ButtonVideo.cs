@@ -25,7 +25,7 @@ public class ButtonVideo : MonoBehaviour {
     /// </summary>
     public void CheckVideo()
     {
-        if (IxviRo.GetInstance().IsRewardedAdAvailableToShow())
+        if (BxAds.GetInstance().IsRewardedAdAvailableToShow())
         {
             bgVideo.SetActive(true);
             textVideo.SetActive(true);

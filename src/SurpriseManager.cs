@@ -92,7 +92,7 @@ public class SurpriseManager
     public int getDayNumber()
     {
         int lastDay = 0;
-        string rewardId = IxviRo.GetInstance().GetDailyRewardId();
+        string rewardId = BxAds.GetInstance().GetDailyRewardId();
 
         switch (rewardId)
         {
@@ -123,7 +123,7 @@ public class SurpriseManager
     public sDailyGift getDailyGift()
     {
         sDailyGift gift = new sDailyGift();
-        string rewardId = IxviRo.GetInstance().GetDailyRewardId();
+        string rewardId = BxAds.GetInstance().GetDailyRewardId();
 
         switch (rewardId)
         {

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GuiFacebookSharedSuccess : MonoBehaviour {
+
+	public bool Failed { get; set; }
+}

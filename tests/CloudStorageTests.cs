@@ -1,0 +1,67 @@
+using System.Threading;
+using AlbeTix.Parse;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 18: cloud storage through Parse, signed in with Facebook.
+/// </summary>
+public class CloudStorageTests
+{
+	// Parse answers on other threads: wait until the condition holds.
+	static void WaitFor(System.Func<bool> condition)
+	{
+		for(int i = 0; i < 200 && !condition(); i++)
+			Thread.Sleep(10);
+		Assert.True(condition());
+	}
+
+	static Parser LogIn()
+	{
+		Parser parser = new Parser();
+		parser.Login(null);
+		WaitFor(() => parser.available);
+		return parser;
+	}
+
+	[Fact]
+	public void KeyValuesAreSavedAndReadBackByANewParser()
+	{
+		Harness.Fresh();
+		Assert.False(new Parser().available);
+		FB.TestLogIn("fb-1", "token");
+		Parser parser = LogIn();
+		parser.Set("best", 1200);
+		bool saved = false;
+		parser.Save((storage, result) => saved = result);
+		WaitFor(() => saved);
+
+		Parser again = LogIn();
+		Assert.Equal(1200, again.GetInt("best", 0));
+		Assert.Equal(7, again.GetInt("missing", 7));
+	}
+
+	[Fact]
+	public void StoreProductsAndCurrenciesAreKeptInTheCloud()
+	{
+		Harness.Fresh();
+		FB.TestLogIn("fb-2", "token");
+		ParseStoreStorage storage = new GameObject("Cloud").AddComponent<ParseStoreStorage>();
+		storage.parser = LogIn();
+		storage.SetProduct("boards", new System.Collections.Generic.Dictionary<string, string> { { "Stock", "4" } });
+		storage.SetCurrency("coin", new System.Collections.Generic.Dictionary<string, string> { { "Stock", "250" } });
+		bool saved = false;
+		Assert.True(storage.Save((s, result) => saved = result));
+		WaitFor(() => saved);
+
+		ParseStoreStorage other = new GameObject("Cloud2").AddComponent<ParseStoreStorage>();
+		other.parser = LogIn();
+		bool read = false;
+		other.Read((s, result) => read = result);
+		WaitFor(() => read);
+		var stock = new System.Collections.Generic.Dictionary<string, string> { { "Stock", "0" } };
+		Assert.Equal("4", other.GetProduct("boards", stock)["Stock"]);
+		Assert.Equal("250", other.GetCurrency("coin", stock)["Stock"]);
+		Assert.Null(other.GetProduct("keys", stock));
+	}
+}

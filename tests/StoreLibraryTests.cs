@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using AlbeTix.OpenIAB;
+using AlbeTix.Store;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 16 (the store library) and job 17 (billing transaction).
+/// </summary>
+public class StoreLibraryTests
+{
+	static Store NewStore(out Product board, out Currency coin)
+	{
+		Harness.Fresh();
+		Store store = new GameObject("Store").AddComponent<Store>();
+		board = new Product("board", new IAPIdProvider(), "Board", string.Empty, 0);
+		coin = new Currency("coin", 100, "Coin");
+		store.AddProduct(board);
+		store.AddCurrency(coin);
+		return store;
+	}
+
+	[Fact]
+	public void StoreAddsFindsGivesTakesAndEquips()
+	{
+		Product board;
+		Currency coin;
+		Store store = NewStore(out board, out coin);
+
+		Assert.Same(board, store.FindProduct("board"));
+		Assert.Same(coin, store.FindCurrency("coin"));
+		Assert.False(store.Equip(board));
+		Assert.True(store.Give("board", 2));
+		Assert.True(store.Equip(board));
+		Assert.False(store.Take(board, 3));
+		Assert.True(store.Take(board, 2));
+		// Taking the last one unequips it.
+		Assert.False(store.IsEquipped(board));
+		Assert.True(store.Take(coin, 60));
+		Assert.False(store.Take(coin, 60));
+		Assert.Equal(40, coin.stock);
+	}
+
+	[Fact]
+	public void FreeTransactionBuysOnce()
+	{
+		Product board;
+		Currency coin;
+		Store store = NewStore(out board, out coin);
+		List<bool> results = new List<bool>();
+
+		new TransactionFree(1, board, true).Excecute(store, (t, success) => results.Add(success));
+		new TransactionFree(1, board, true).Excecute(store, (t, success) => results.Add(success));
+
+		Assert.Equal(new[] { true, false }, results);
+		Assert.Equal(1, board.stock);
+	}
+
+	[Fact]
+	public void VirtualTransactionPaysOrChangesNothing()
+	{
+		Product board;
+		Currency coin;
+		Store store = NewStore(out board, out coin);
+		List<bool> results = new List<bool>();
+
+		new TransactionVirtual(30, 2, board, coin, false).Excecute(store, (t, success) => results.Add(success));
+		new TransactionVirtual(30, 2, board, coin, false).Excecute(store, (t, success) => results.Add(success));
+		new TransactionVirtual(10, 1, board, coin, true).Excecute(store, (t, success) => results.Add(success));
+
+		Assert.Equal(new[] { true, false, false }, results);
+		Assert.Equal(40, coin.stock);
+		Assert.Equal(2, board.stock);
+	}
+
+	[Fact]
+	public void PlayerPrefsStorageKeepsStockAcrossARestart()
+	{
+		Product board;
+		Currency coin;
+		NewStore(out board, out coin);
+		board.stock = 3;
+		StoragePlayerPrefs storage = new GameObject("Storage").AddComponent<StoragePlayerPrefs>();
+		storage.SetProduct(board.id, board.Serialize());
+		storage.SetCurrency(coin.id, coin.Serialize());
+		storage.Save();
+		PlayerPrefs.Save();
+
+		EngineHost.Reset();
+		storage = new GameObject("Storage").AddComponent<StoragePlayerPrefs>();
+		Product read = new Product("board", new IAPIdProvider(), "Board", string.Empty, 0);
+		Currency readCoin = new Currency("coin", 0, "Coin");
+		read.Deserialize(storage.GetProduct(read.id, read.Serialize()));
+		readCoin.Deserialize(storage.GetCurrency(readCoin.id, readCoin.Serialize()));
+
+		Assert.Equal(3, read.stock);
+		Assert.Equal(100, readCoin.stock);
+		Assert.Null(storage.GetProduct("missing", read.Serialize()));
+	}
+
+	[Fact]
+	public void JsonStorageWritesAFileThatANewInstanceReadsBack()
+	{
+		Product board;
+		Currency coin;
+		NewStore(out board, out coin);
+		board.stock = 2;
+		board.equipped = true;
+		GameObject holder = new GameObject("Storage");
+		holder.SetActive(false);
+		StorageSJSON storage = holder.AddComponent<StorageSJSON>();
+		Scenes.Set(storage, "m_filePath", "store.json");
+		holder.SetActive(true);
+		storage.SetProduct(board.id, board.Serialize());
+		storage.SetCurrency(coin.id, coin.Serialize());
+		board.stock = 5;
+		storage.SetProduct(board.id, board.Serialize());
+		Assert.True(storage.Save());
+
+		holder = new GameObject("Storage2");
+		holder.SetActive(false);
+		StorageSJSON second = holder.AddComponent<StorageSJSON>();
+		Scenes.Set(second, "m_filePath", "store.json");
+		holder.SetActive(true);
+		Assert.True(second.Read());
+		Product read = new Product("board", new IAPIdProvider(), "Board", string.Empty, 0);
+		Currency readCoin = new Currency("coin", 0, "Coin");
+		read.Deserialize(second.GetProduct(read.id, read.Serialize()));
+		readCoin.Deserialize(second.GetCurrency(readCoin.id, readCoin.Serialize()));
+
+		Assert.Equal(5, read.stock);
+		Assert.True(read.equipped);
+		Assert.Equal(100, readCoin.stock);
+		Assert.Null(second.GetProduct("missing", read.Serialize()));
+	}
+
+	[Fact]
+	public void BillingGivesTheProductOnlyWhenPaid()
+	{
+		Product board;
+		Currency coin;
+		Store store = NewStore(out board, out coin);
+		Product pack = new Product("pack", new IAPIdProvider("com.example.pack", null, null, null, null, null), "Pack", string.Empty, 0);
+		store.AddProduct(pack);
+		List<bool> results = new List<bool>();
+
+		new TransactionOpenIAB(pack, 1, true).Excecute(store, (t, success) => results.Add(success));
+		Assert.Equal(0, pack.stock);
+		OnePF.OpenIAB.TestAnswerPaid(true);
+		new TransactionOpenIAB(pack, 1, true).Excecute(store, (t, success) => results.Add(success));
+		new TransactionOpenIAB(pack, 1, true).Excecute(store, (t, success) => results.Add(success));
+
+		Assert.Equal(new[] { false, true, false }, results);
+		Assert.Equal(1, pack.stock);
+	}
+}
