@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// Job 18: cloud storage through Parse, signed in with Facebook.
 /// </summary>
-public class CloudStorageTests
+public class CloudStorageTests : EngineTest
 {
 	// Parse answers on other threads: wait until the condition holds.
 	static void WaitFor(System.Func<bool> condition)

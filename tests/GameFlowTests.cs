@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>
 /// Job 1 (loading screen), job 2 (the in-game scene: Game) and job 7 (tutorial).
 /// </summary>
-public class GameFlowTests
+public class GameFlowTests : EngineTest
 {
 	static bool Open(string screen)
 	{

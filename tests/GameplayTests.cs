@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>
 /// Job 4 (coins), job 5 (the bus obstacle) and job 6 (swipe controls), in the in-game scene.
 /// </summary>
-public class GameplayTests
+public class GameplayTests : EngineTest
 {
 	// A first start, then a run in play (the tutorial done).
 	static void Play()

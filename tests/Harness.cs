@@ -95,3 +95,20 @@ static class Harness
 		return Find(name).GetComponent<TextMesh>().text;
 	}
 }
+
+/// <summary>
+/// The engine writes what a script throws to standard error and goes on: a test whose scripts threw fails.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+	readonly TextWriter m_stderr = Console.Error;
+	readonly StringWriter m_log = new StringWriter();
+
+	protected EngineTest() { Console.SetError(m_log); }
+
+	public void Dispose()
+	{
+		Console.SetError(m_stderr);
+		Assert.DoesNotContain("Exception", m_log.ToString());
+	}
+}

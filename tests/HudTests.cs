@@ -8,7 +8,7 @@ using static GameplayTests;
 /// <summary>
 /// Job 3 (the HUD) and job 12 (screen layout: GuiScaler on the HUD and on other groups).
 /// </summary>
-public class HudTests
+public class HudTests : EngineTest
 {
 	// A first start, then a run in play with that best score saved; the HUD has run one frame.
 	static void Play(int bestScore)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using AlbeTix.Store;
 using UnityEngine;
 using Xunit;
@@ -8,20 +7,8 @@ using Xunit;
 /// <summary>
 /// Job 13: the game's store (MyStore).
 /// </summary>
-public class MyStoreTests : IDisposable
+public class MyStoreTests : EngineTest
 {
-	readonly TextWriter m_stderr = Console.Error;
-	readonly StringWriter m_log = new StringWriter();
-
-	public MyStoreTests() { Console.SetError(m_log); }
-
-	// A script that threw fails the test.
-	public void Dispose()
-	{
-		Console.SetError(m_stderr);
-		Assert.DoesNotContain("Exception", m_log.ToString());
-	}
-
 	[Fact]
 	public void BuysWithCoinsAndReadsTheStockBackAfterARestart()
 	{

@@ -1,26 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// Job 14 (surprises and daily gifts, SurpriseManager) and job 15 (promotions, PromotionHandler).
 /// </summary>
-public class RewardsTests : IDisposable
+public class RewardsTests : EngineTest
 {
-	readonly TextWriter m_stderr = Console.Error;
-	readonly StringWriter m_log = new StringWriter();
-
-	public RewardsTests() { Console.SetError(m_log); }
-
-	// A script that threw fails the test.
-	public void Dispose()
-	{
-		Console.SetError(m_stderr);
-		Assert.DoesNotContain("Exception", m_log.ToString());
-	}
-
 	static SurpriseController Surprise(eSurpriseType type, int quantity)
 	{
 		SurpriseController surprise = new GameObject("Surprise").AddComponent<SurpriseController>();

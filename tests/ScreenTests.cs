@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>
 /// Job 8 (game over screen), job 9 (free coins popup) and job 11 (unlock character screen).
 /// </summary>
-public class ScreenTests
+public class ScreenTests : EngineTest
 {
 	static bool Open(string screen)
 	{

@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// Job 16 (the store library) and job 17 (billing transaction).
 /// </summary>
-public class StoreLibraryTests
+public class StoreLibraryTests : EngineTest
 {
 	static Store NewStore(out Product board, out Currency coin)
 	{

@@ -1,25 +1,12 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// Job 10: the store screen (GuiStore with DragStore, ButtonProductIAP, ButtonVideo, ButtonEffect).
 /// </summary>
-public class StoreScreenTests : IDisposable
+public class StoreScreenTests : EngineTest
 {
-	readonly TextWriter m_stderr = Console.Error;
-	readonly StringWriter m_log = new StringWriter();
-
-	public StoreScreenTests() { Console.SetError(m_log); }
-
-	// A script that threw fails the test.
-	public void Dispose()
-	{
-		Console.SetError(m_stderr);
-		Assert.DoesNotContain("Exception", m_log.ToString());
-	}
-
 	static void OpenStore()
 	{
 		Game.Instance.changeGui("GuiStore");
