@@ -16,18 +16,16 @@ namespace OnePF
 		static bool s_paid;
 		static readonly Dictionary<string, SkuDetails> s_details = new Dictionary<string, SkuDetails>();
 		static readonly List<string> s_owned = new List<string>();
-		static readonly Dictionary<string, string> s_storeSkus = new Dictionary<string, string>();
 
 		/// <summary>Starts billing.</summary>
 		public static void init(Options options)
 		{
-			OpenIABEventManager.RaiseBillingSupported();
 		}
 
 		/// <summary>Maps a SKU to its id in a store.</summary>
 		public static void mapSku(string sku, string storeName, string storeSku)
 		{
-			s_storeSkus[storeName + "/" + sku] = storeSku;
+			// The stand-in has one store: SKUs are their own ids.
 		}
 
 		/// <summary>Answers the details listed for those SKUs.</summary>
@@ -44,7 +42,7 @@ namespace OnePF
 		/// <summary>Buys a SKU: fails as unpaid unless a test made it answer paid.</summary>
 		public static void purchaseProduct(string sku, string developerPayload = "")
 		{
-			if (s_paid) OpenIABEventManager.RaisePurchaseSucceeded(new Purchase(sku));
+			if (s_paid) OpenIABEventManager.RaisePurchaseSucceeded(new Purchase());
 			else OpenIABEventManager.RaisePurchaseFailed(-1005, "Purchase not paid");
 		}
 
@@ -66,7 +64,6 @@ namespace OnePF
 	public static class OpenIABEventManager
 	{
 #pragma warning disable 0067 // failures other than an unpaid purchase never happen here
-		public static event Action billingSupportedEvent;
 		public static event Action<string> billingNotSupportedEvent;
 		public static event Action<Inventory> queryInventorySucceededEvent;
 		public static event Action<string> queryInventoryFailedEvent;
@@ -77,7 +74,6 @@ namespace OnePF
 		public static event Action<string> restoreFailedEvent;
 #pragma warning restore 0067
 
-		internal static void RaiseBillingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
 		internal static void RaiseQueryInventorySucceeded(Inventory inventory) { if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(inventory); }
 		internal static void RaisePurchaseSucceeded(Purchase purchase) { if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase); }
 		internal static void RaisePurchaseFailed(int code, string message) { if (purchaseFailedEvent != null) purchaseFailedEvent(code, message); }
@@ -88,8 +84,6 @@ namespace OnePF
 	/// <summary>A paid purchase.</summary>
 	public class Purchase
 	{
-		public Purchase(string sku) { Sku = sku; }
-		public string Sku { get; private set; }
 	}
 
 	/// <summary>A SKU's details as the store shows them.</summary>
@@ -107,7 +101,6 @@ namespace OnePF
 
 		internal Inventory(List<SkuDetails> details) { m_details = details; }
 
-		public SkuDetails GetSkuDetails(string sku) { return m_details.Find(d => d.Sku == sku); }
 		public List<SkuDetails> GetAllAvailableSkus() { return new List<SkuDetails>(m_details); }
 	}
 }

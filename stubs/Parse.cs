@@ -91,7 +91,6 @@ namespace Parse
 		{
 			lock (s_server) s_server.Clear();
 			ParseFacebookUtils.ClearUsers();
-			ParseUser.LogOut();
 		}
 	}
 
@@ -121,10 +120,7 @@ namespace Parse
 
 		public ParseUser() : base("_User") { }
 
-		/// <summary>The user logged in, or null.</summary>
-		public static ParseUser CurrentUser { get; internal set; }
-
-		public static void LogOut() { CurrentUser = null; }
+		public static void LogOut() { }
 	}
 
 	/// <summary>Logs users in with a facebook account.</summary>
@@ -146,7 +142,6 @@ namespace Parse
 					s_users[userId] = user;
 				}
 			}
-			ParseUser.CurrentUser = user;
 			return Task.FromResult(user);
 		}
 

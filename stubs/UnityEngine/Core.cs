@@ -70,8 +70,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
@@ -105,7 +103,6 @@ namespace UnityEngine
 
 		/// <summary>Calls the method named methodName after time seconds of frame time.</summary>
 		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time); }
-		public void CancelInvoke() { EngineHost.CancelInvoke(this); }
 		/// <summary>Runs the routine at once up to its first yield; it then resumes in the frames.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
 	}
@@ -133,12 +130,7 @@ namespace UnityEngine
 		public Transform transform { get { return m_transform; } }
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy { get { return m_activeSelf && ((object)m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		/// <summary>Activating sends Awake (first time) and OnEnable to everything that becomes active below.</summary>
 		public void SetActive(bool value)
@@ -304,14 +296,13 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
-	/// <summary>A running coroutine; yielding it waits until it ends.</summary>
+	/// <summary>A running coroutine.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
 		internal IEnumerator m_routine;
 		internal int m_resumeFrame;
 		internal double m_resumeTime;
-		internal Coroutine m_waitFor;
 		internal bool m_done;
 	}
 }

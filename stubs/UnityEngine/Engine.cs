@@ -48,7 +48,6 @@ namespace UnityEngine
 			s_inFrame = true;
 			s_frame++;
 			s_time += deltaTime;
-			Time.time = (float)s_time;
 			Time.deltaTime = deltaTime;
 			Input.s_touches = s_nextTouches;
 			Input.s_keys = s_nextKeys;
@@ -150,7 +149,7 @@ namespace UnityEngine
 			s_nextKeys = Input.s_keys = new KeyCode[0];
 			s_frame = 0;
 			s_time = 0;
-			Time.time = Time.deltaTime = 0;
+			Time.deltaTime = 0;
 			LayerMask.ResetNames();
 			Application.loadedLevelName = "";
 		}
@@ -426,8 +425,6 @@ namespace UnityEngine
 			s_invokes.Add(new Invocation { owner = owner, method = method, due = s_time + delay });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner) { s_invokes.RemoveAll(i => ReferenceEquals(i.owner, owner)); }
-
 		static void RunInvokes()
 		{
 			foreach (Invocation i in s_invokes.ToArray())
@@ -467,13 +464,8 @@ namespace UnityEngine
 			object yielded = co.m_routine.Current;
 			co.m_resumeFrame = s_frame + 1;
 			co.m_resumeTime = 0;
-			co.m_waitFor = null;
 			if (yielded is WaitForSeconds)
 				co.m_resumeTime = s_time + ((WaitForSeconds)yielded).m_seconds;
-			else if (yielded is Coroutine)
-				co.m_waitFor = (Coroutine)yielded;
-			else if (yielded is IEnumerator)
-				co.m_waitFor = StartCoroutine(co.m_owner, (IEnumerator)yielded);
 		}
 
 		static void RunCoroutines()
@@ -482,7 +474,7 @@ namespace UnityEngine
 			{
 				if (co.m_owner.m_destroyed)
 					co.m_done = true;
-				if (co.m_done || s_frame < co.m_resumeFrame || s_time + TimeEpsilon < co.m_resumeTime || (co.m_waitFor != null && !co.m_waitFor.m_done))
+				if (co.m_done || s_frame < co.m_resumeFrame || s_time + TimeEpsilon < co.m_resumeTime)
 					continue;
 				Step(co);
 			}

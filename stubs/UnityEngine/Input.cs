@@ -21,10 +21,9 @@ namespace UnityEngine
 	{
 		public Vector2 position;
 		public TouchPhase phase;
-		public int fingerId;
 
 		/// <summary>For the host: a touch of the next frame (see EngineHost.SetInput).</summary>
-		public Touch(Vector2 position, TouchPhase phase) { this.position = position; this.phase = phase; fingerId = 0; }
+		public Touch(Vector2 position, TouchPhase phase) { this.position = position; this.phase = phase; }
 	}
 
 	/// <summary>The current frame's touches and keys (set by EngineHost.SetInput); no mouse, no axes.</summary>
@@ -34,9 +33,7 @@ namespace UnityEngine
 		internal static KeyCode[] s_keys = new KeyCode[0];
 
 		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
-		public static int touchCount { get { return s_touches.Length; } }
 		public static bool GetKeyDown(KeyCode key) { return Array.IndexOf(s_keys, key) >= 0; }
-		public static bool GetKey(KeyCode key) { return Array.IndexOf(s_keys, key) >= 0; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
 		public static bool GetMouseButton(int button) { return false; }
@@ -56,7 +53,5 @@ namespace UnityEngine
 		/// <summary>The current frame's time step (fixedDeltaTime during FixedUpdate).</summary>
 		public static float deltaTime { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
-		/// <summary>The summed deltaTime of the frames run.</summary>
-		public static float time { get; internal set; }
 	}
 }

@@ -12,17 +12,11 @@ namespace UnityEngine
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static Vector2 one { get { return new Vector2(1, 1); } }
-		public static Vector2 up { get { return new Vector2(0, 1); } }
-		public static Vector2 down { get { return new Vector2(0, -1); } }
-		public static Vector2 left { get { return new Vector2(-1, 0); } }
-		public static Vector2 right { get { return new Vector2(1, 0); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
 		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -45,7 +39,6 @@ namespace UnityEngine
 		public float x, y, z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0; }
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
@@ -54,7 +47,6 @@ namespace UnityEngine
 		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-		public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 
 		public float this[int i]
 		{
@@ -68,9 +60,6 @@ namespace UnityEngine
 
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 
 		/// <summary>Moves current toward target by at most maxDistanceDelta, without overshooting.</summary>
@@ -175,8 +164,6 @@ namespace UnityEngine
 
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
-		public static Color black { get { return new Color(0, 0, 0, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
@@ -204,7 +191,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_center; } set { m_center = value; } }
 		public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
-		public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
 		public Vector3 min { get { return m_center - m_extents; } }
 		public Vector3 max { get { return m_center + m_extents; } }
 
@@ -233,8 +219,6 @@ namespace UnityEngine
 	{
 		public float x, y, width, height;
 
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-
 		public Vector2 min
 		{
 			get { return new Vector2(x, y); }
@@ -253,25 +237,18 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float PositiveInfinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		/// <summary>a + (b - a) * t with t clamped to [0, 1].</summary>
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 	}
 
 	/// <summary>Random numbers; setting seed restarts the sequence.</summary>
@@ -284,7 +261,5 @@ namespace UnityEngine
 
 		/// <summary>An int from min (included) to max (excluded); min when max &lt;= min.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
-		/// <summary>A float from min to max, both included.</summary>
-		public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
 	}
 }

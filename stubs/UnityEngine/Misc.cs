@@ -145,7 +145,7 @@ namespace UnityEngine
 
 	public class AudioClip : Object { }
 
-	/// <summary>Plays nothing; isPlaying is true from a play until Stop.</summary>
+	/// <summary>Plays nothing; isPlaying is true once Play was called.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -153,8 +153,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return m_playing; } }
 		public void Play() { m_playing = true; }
-		public void PlayOneShot(AudioClip clip) { m_playing = true; }
-		public void Stop() { m_playing = false; }
 	}
 
 	/// <summary>Saved values, kept in memory and in "playerprefs.txt" (JSON) under Application.persistentDataPath; Save writes the file.</summary>
@@ -225,7 +223,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine(message); }
 		public static void LogError(object message) { Console.Error.WriteLine(message); }
 	}
 }

@@ -30,8 +30,6 @@ namespace UnityEngine
 		int m_Mask;
 		static Dictionary<string, int> s_layers = BuiltinLayers();
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int value) { LayerMask mask = new LayerMask(); mask.m_Mask = value; return mask; }
 
@@ -74,11 +72,10 @@ namespace UnityEngine
 		public override Bounds bounds { get { return new Bounds(transform.position + center, Vector3.Scale(size, transform.lossyScale)); } }
 	}
 
-	/// <summary>Moves its transform by velocity every fixed step unless kinematic.</summary>
+	/// <summary>Moves its transform by velocity every fixed step.</summary>
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public bool isKinematic;
 	}
 
 	public class Collision { }
@@ -155,7 +152,7 @@ namespace UnityEngine
 				foreach (Component c in go.m_components)
 				{
 					Rigidbody body = c as Rigidbody;
-					if ((object)body != null && !body.isKinematic)
+					if ((object)body != null)
 						go.transform.position += body.velocity * Time.fixedDeltaTime;
 					if (c is Collider)
 						colliders.Add((Collider)c);
