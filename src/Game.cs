@@ -38,8 +38,8 @@ public class Game : MonoBehaviour {
 	public eGameState GameState
 	{
 		get { return _gameState; }
-		// Entering play opens the HUD in place of the screen that was open: the game over screen, or the
-		// tutorial that has just finished.
+		// Entering play opens the HUD in place of the screen that was open (the menu, the game over screen, or
+		// the tutorial that has just finished).
 		set
 		{
 			if(value == eGameState.play && _gameState != eGameState.play)

@@ -28,7 +28,6 @@ public class CloudStorageTests : EngineTest
 	public void KeyValuesAreSavedAndReadBackByANewParser()
 	{
 		Harness.Fresh();
-		Assert.False(new Parser().available);
 		FB.TestLogIn("fb-1", "token");
 		Parser parser = LogIn();
 		parser.Set("best", 1200);

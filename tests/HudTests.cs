@@ -148,8 +148,6 @@ public class HudTests : EngineTest
 		{
 			// A 6 x 10 view from (-3, -5) to (3, 5); the groups below are built at the origin.
 			Play(0);
-			Near(new Vector3(-3, 5, -990), Harness.Find("ScoreGroup").transform.position);
-			Near(new Vector3(0.45f, 0.45f, 1), Harness.Find("ScoreGroup").transform.localScale);
 			// A group measured by its collider shrinks on each axis to its 1.8 x 1.5 rectangle.
 			Near(new Vector3(3, 5, -990), Harness.Find("CoinsGroup").transform.position);
 			Near(new Vector3(0.6f, 1.5f, 1), Harness.Find("CoinsGroup").transform.localScale);

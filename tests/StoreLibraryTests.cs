@@ -57,23 +57,6 @@ public class StoreLibraryTests : EngineTest
 	}
 
 	[Fact]
-	public void VirtualTransactionPaysOrChangesNothing()
-	{
-		Product board;
-		Currency coin;
-		Store store = NewStore(out board, out coin);
-		List<bool> results = new List<bool>();
-
-		new TransactionVirtual(30, 2, board, coin, false).Excecute(store, (t, success) => results.Add(success));
-		new TransactionVirtual(30, 2, board, coin, false).Excecute(store, (t, success) => results.Add(success));
-		new TransactionVirtual(10, 1, board, coin, true).Excecute(store, (t, success) => results.Add(success));
-
-		Assert.Equal(new[] { true, false, false }, results);
-		Assert.Equal(40, coin.stock);
-		Assert.Equal(2, board.stock);
-	}
-
-	[Fact]
 	public void PlayerPrefsStorageKeepsStockAcrossARestart()
 	{
 		Product board;

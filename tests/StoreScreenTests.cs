@@ -46,6 +46,7 @@ public class StoreScreenTests : EngineTest
 		Assert.Equal("50", Harness.Text("text_coins"));
 		Assert.Equal("1", Harness.Text("text_cant_boards"));
 		Assert.Equal("1", Harness.Text("text_cant_rubies"));
+		Assert.True(Harness.Find("SoundManager").GetComponent<AudioSource>().isPlaying);
 		Assert.Equal(Configuration.Instance.GetPointLanguage(1000), Harness.Text("text_price_magnet"));
 		Transform bars = Harness.Find("spr_progressMagnet").transform;
 		Assert.True(bars.GetChild(0).gameObject.activeSelf);
