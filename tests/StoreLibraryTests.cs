@@ -81,6 +81,17 @@ public class StoreLibraryTests : EngineTest
 		Assert.Null(storage.GetProduct("missing", read.Serialize()));
 	}
 
+	// A JSON storage on "store.json", its file name set before it awakes, as the scene would.
+	static StorageSJSON JsonStorage()
+	{
+		GameObject holder = new GameObject("Storage");
+		holder.SetActive(false);
+		StorageSJSON storage = holder.AddComponent<StorageSJSON>();
+		Scenes.Set(storage, "m_filePath", "store.json");
+		holder.SetActive(true);
+		return storage;
+	}
+
 	[Fact]
 	public void JsonStorageWritesAFileThatANewInstanceReadsBack()
 	{
@@ -89,22 +100,14 @@ public class StoreLibraryTests : EngineTest
 		NewStore(out board, out coin);
 		board.stock = 2;
 		board.equipped = true;
-		GameObject holder = new GameObject("Storage");
-		holder.SetActive(false);
-		StorageSJSON storage = holder.AddComponent<StorageSJSON>();
-		Scenes.Set(storage, "m_filePath", "store.json");
-		holder.SetActive(true);
+		StorageSJSON storage = JsonStorage();
 		storage.SetProduct(board.id, board.Serialize());
 		storage.SetCurrency(coin.id, coin.Serialize());
 		board.stock = 5;
 		storage.SetProduct(board.id, board.Serialize());
 		Assert.True(storage.Save());
 
-		holder = new GameObject("Storage2");
-		holder.SetActive(false);
-		StorageSJSON second = holder.AddComponent<StorageSJSON>();
-		Scenes.Set(second, "m_filePath", "store.json");
-		holder.SetActive(true);
+		StorageSJSON second = JsonStorage();
 		Assert.True(second.Read());
 		Product read = new Product("board", new IAPIdProvider(), "Board", string.Empty, 0);
 		Currency readCoin = new Currency("coin", 0, "Coin");
