@@ -1,5 +1,6 @@
 // Stand-in for the maker's ads, remote settings and texts SDK (BxAds): a plain replacement so the game's scripts run here; not the SDK.
-// No ad, offer wall or daily reward unless a test sets one; texts are their keys, properties their defaults.
+// No ad, offer wall or daily reward unless a test sets one; texts are their keys ("getfreecoins", the one text
+// the scripts format with a value, keeps a {0} slot after its key), properties their defaults.
 using System;
 using System.Globalization;
 
@@ -20,14 +21,14 @@ public class BxAds
 	public static BxAds GetInstance() { return s_instance; }
 
 	public string GetApplicationLanguaje() { return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName; }
-	public string GetLanguageValue(string key) { return key; }
+	public string GetLanguageValue(string key) { return key == "getfreecoins" ? key + " {0}" : key; }
 	public int GetIntProperty(string key, int defaultValue) { return defaultValue; }
 	public bool IsRewardedAdAvailableToShow() { return RewardedAdAvailable; }
 	public bool IsGetCoinsAvailable() { return GetCoinsAvailable; }
 	public string GetDailyRewardId() { return DailyRewardId; }
 
-	/// <summary>Opens the offer wall: there is none here.</summary>
-	public void GetCoinsPressed(Action<bool> callback) { callback(false); }
+	/// <summary>Opens the offer wall, which answers at once with whether it is there.</summary>
+	public void GetCoinsPressed(Action<bool> callback) { callback(GetCoinsAvailable); }
 
 	/// <summary>Shows a rewarded ad, which completes at once.</summary>
 	public void ShowRewardedAd(Action<bool> callback) { callback(RewardedAdAvailable); }

@@ -133,7 +133,7 @@ public class ScreenTests : EngineTest
 		Harness.StartGame();
 		Game.Instance.addGui("GuiGetFreeCoins");
 		Harness.Frames(1);
-		Assert.Equal("getfreecoins", Harness.Text("textgetfreecoins"));
+		Assert.Equal("getfreecoins 300", Harness.Text("textgetfreecoins"));
 		Assert.True(Configuration.Instance.getExistOtherGuis());
 		Harness.Tap(Harness.Find("btn_close"));
 		Assert.False(Open("GuiGetFreeCoins"));

@@ -136,23 +136,26 @@ public class StoreScreenTests : EngineTest
 		Assert.NotNull(GameObject.Find("bgVideo"));
 		Assert.Null(GameObject.Find("bgNotVideo"));
 
-		// The offer wall gives nothing here.
+		// The offer wall opens the reward screen with its 300 coins.
 		Harness.Tap(Harness.Find("btn_freecoins"));
-		Assert.Null(GameObject.Find("GuiFreeCoins(Clone)"));
+		Harness.Frames(1);
+		Assert.NotNull(GameObject.Find("GuiFreeCoins(Clone)"));
+		Assert.Equal(300, MyStore.Instance.FindCoin().stock);
+		Harness.Tap(Harness.Find("btn_close"));
 
 		Harness.Tap(Harness.Find("btn_freecoinsVideo"));
 		ads.RewardedAdAvailable = false;
 		ads.GetCoinsAvailable = false;
 		Harness.Frames(1);
 		// The reward screen gives the coins and refreshes the store.
-		Assert.Equal(300, MyStore.Instance.FindCoin().stock);
-		Assert.Equal("300", Harness.Text("text_coins"));
+		Assert.Equal(600, MyStore.Instance.FindCoin().stock);
+		Assert.Equal("600", Harness.Text("text_coins"));
 		Assert.Null(GameObject.Find("btn_freecoins"));
 		Assert.Null(GameObject.Find("bgVideo"));
 		Assert.NotNull(GameObject.Find("textNotVideo"));
 
 		Harness.Tap(Harness.Find("btn_freecoinsVideo"));
-		Assert.Equal(300, MyStore.Instance.FindCoin().stock);
+		Assert.Equal(600, MyStore.Instance.FindCoin().stock);
 	}
 
 	[Fact]
