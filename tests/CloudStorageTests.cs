@@ -19,8 +19,9 @@ public class CloudStorageTests : EngineTest
 	static Parser LogIn()
 	{
 		Parser parser = new Parser();
-		parser.Login(null);
-		WaitFor(() => parser.available);
+		bool loggedIn = false;
+		parser.Login((storage, result) => loggedIn = result);
+		WaitFor(() => parser.available && loggedIn);
 		return parser;
 	}
 
@@ -28,6 +29,9 @@ public class CloudStorageTests : EngineTest
 	public void KeyValuesAreSavedAndReadBackByANewParser()
 	{
 		Harness.Fresh();
+		bool? loggedOut = null;
+		new Parser().Login((storage, result) => loggedOut = result);
+		Assert.False(loggedOut);
 		FB.TestLogIn("fb-1", "token");
 		Parser parser = LogIn();
 		parser.Set("best", 1200);

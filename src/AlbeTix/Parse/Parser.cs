@@ -189,7 +189,7 @@ namespace AlbeTix.Parse
                                 UserConfirmed(user);
                                 
                                 // Call.
-                                if (callback != null) callback(this, false);
+                                if (callback != null) callback(this, true);
                             }
 						}
 					}
