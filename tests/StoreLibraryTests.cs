@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using AlbeTix.OpenIAB;
 using AlbeTix.Store;
 using UnityEngine;
@@ -34,7 +35,9 @@ public class StoreLibraryTests : EngineTest
 		Assert.True(store.Equip(board));
 		Assert.False(store.Take(board, 3));
 		Assert.True(store.Take(board, 2));
-		// Taking the last one unequips it.
+		// Taking the last one unequips it: it is not equipped again when it comes back.
+		Assert.False(store.IsEquipped(board));
+		Assert.True(store.Give("board", 1));
 		Assert.False(store.IsEquipped(board));
 		Assert.True(store.Take(coin, 60));
 		Assert.False(store.Take(coin, 60));
@@ -63,6 +66,7 @@ public class StoreLibraryTests : EngineTest
 		Currency coin;
 		NewStore(out board, out coin);
 		board.stock = 3;
+		coin.stock = 2.5f;
 		StoragePlayerPrefs storage = new GameObject("Storage").AddComponent<StoragePlayerPrefs>();
 		storage.SetProduct(board.id, board.Serialize());
 		storage.SetCurrency(coin.id, coin.Serialize());
@@ -73,11 +77,21 @@ public class StoreLibraryTests : EngineTest
 		storage = new GameObject("Storage").AddComponent<StoragePlayerPrefs>();
 		Product read = new Product("board", new IAPIdProvider(), "Board", string.Empty, 0);
 		Currency readCoin = new Currency("coin", 0, "Coin");
-		read.Deserialize(storage.GetProduct(read.id, read.Serialize()));
-		readCoin.Deserialize(storage.GetCurrency(readCoin.id, readCoin.Serialize()));
+		// Read back on a device whose locale writes 2,5.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			read.Deserialize(storage.GetProduct(read.id, read.Serialize()));
+			readCoin.Deserialize(storage.GetCurrency(readCoin.id, readCoin.Serialize()));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 
 		Assert.Equal(3, read.stock);
-		Assert.Equal(100, readCoin.stock);
+		Assert.Equal(2.5f, readCoin.stock);
 		Assert.Null(storage.GetProduct("missing", read.Serialize()));
 	}
 

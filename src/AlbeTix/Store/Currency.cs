@@ -60,7 +60,7 @@ namespace AlbeTix.Store
         public virtual Dictionary<string, string> Serialize()
         {
             Dictionary<string, string> serialization = new Dictionary<string, string>();
-            serialization.Add("Stock", stock.ToString());
+            serialization.Add("Stock", stock.ToString(System.Globalization.CultureInfo.InvariantCulture));
             
             return serialization;
         }
@@ -70,7 +70,7 @@ namespace AlbeTix.Store
         {
             if (keys == null) return false;
             
-            if (keys.ContainsKey("Stock")) stock = float.Parse(keys["Stock"]);
+            if (keys.ContainsKey("Stock")) stock = float.Parse(keys["Stock"], System.Globalization.CultureInfo.InvariantCulture);
             
             return true;
         }

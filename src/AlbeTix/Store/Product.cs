@@ -153,8 +153,8 @@ namespace AlbeTix.Store
         public virtual Dictionary<string,string> Serialize()
         {
             Dictionary<string, string> data = new Dictionary<string, string>();
-            data.Add("Quantity", stock.ToString());
-            data.Add("Stock", stock.ToString());
+            data.Add("Quantity", stock.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            data.Add("Stock", stock.ToString(System.Globalization.CultureInfo.InvariantCulture));
             data.Add("Equipped", equipped.ToString());
 
             return data;
@@ -171,12 +171,12 @@ namespace AlbeTix.Store
 
 			if (keys.ContainsKey ("Stock"))
 			{
-				this.stock = float.Parse (keys ["Stock"]);
+				this.stock = float.Parse (keys ["Stock"], System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 			if (keys.ContainsKey ("Quantity"))
 			{
-				float quantity = float.Parse (keys ["Quantity"]);
+				float quantity = float.Parse (keys ["Quantity"], System.Globalization.CultureInfo.InvariantCulture);
 				if(quantity>this.stock)
 				{
 					this.stock = quantity;

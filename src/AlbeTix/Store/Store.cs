@@ -254,7 +254,7 @@ namespace AlbeTix.Store
 			
 			product.stock -= quantity;
 
-			if (product.stock <= 0 && IsEquipped (product))
+			if (product.stock <= 0 && product.equipped)
 			{
 				Unequip (product);
 			}
