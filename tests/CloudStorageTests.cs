@@ -16,9 +16,8 @@ public class CloudStorageTests : EngineTest
 		Assert.True(condition());
 	}
 
-	static Parser LogIn()
+	static Parser LogIn(Parser parser)
 	{
-		Parser parser = new Parser();
 		bool loggedIn = false;
 		parser.Login((storage, result) => loggedIn = result);
 		WaitFor(() => parser.available && loggedIn);
@@ -33,13 +32,13 @@ public class CloudStorageTests : EngineTest
 		new Parser().Login((storage, result) => loggedOut = result);
 		Assert.False(loggedOut);
 		FB.TestLogIn("fb-1", "token");
-		Parser parser = LogIn();
+		Parser parser = LogIn(new Parser());
 		parser.Set("best", 1200);
 		bool saved = false;
 		parser.Save((storage, result) => saved = result);
 		WaitFor(() => saved);
 
-		Parser again = LogIn();
+		Parser again = LogIn(new Parser());
 		Assert.Equal(1200, again.GetInt("best", 0));
 		Assert.Equal(7, again.GetInt("missing", 7));
 	}
@@ -50,15 +49,16 @@ public class CloudStorageTests : EngineTest
 		Harness.Fresh();
 		FB.TestLogIn("fb-2", "token");
 		ParseStoreStorage storage = new GameObject("Cloud").AddComponent<ParseStoreStorage>();
-		storage.parser = LogIn();
+		// Kept before the log-in too.
 		storage.SetProduct("boards", new System.Collections.Generic.Dictionary<string, string> { { "Stock", "4" } });
+		LogIn(storage.parser);
 		storage.SetCurrency("coin", new System.Collections.Generic.Dictionary<string, string> { { "Stock", "250" } });
 		bool saved = false;
 		Assert.True(storage.Save((s, result) => saved = result));
 		WaitFor(() => saved);
 
 		ParseStoreStorage other = new GameObject("Cloud2").AddComponent<ParseStoreStorage>();
-		other.parser = LogIn();
+		other.parser = LogIn(new Parser());
 		bool read = false;
 		other.Read((s, result) => read = result);
 		WaitFor(() => read);

@@ -34,7 +34,7 @@ namespace AlbeTix.Parse
 
 		#region PROPERTIES
 		/// <summary>
-		/// Sets an existent class or instances a new one with the specified 'value'.
+		/// Sets an existent class or instances a new one with the specified 'value'; an empty 'value' sets none.
 		/// </summary>
 		public string currentClass
 		{
@@ -52,7 +52,7 @@ namespace AlbeTix.Parse
 					{
 						readyParser = m_parsers[value];
 					}
-					else
+					else if (value != string.Empty)
 					{
 						// Instances a new parser.
 						readyParser = new global::Parse.ParseObject(value);			
@@ -192,7 +192,9 @@ namespace AlbeTix.Parse
                                 if (callback != null) callback(this, true);
                             }
 						}
+						else if (callback != null) callback(this, false);
 					}
+					else if (callback != null) callback(this, false);
 				});
 			}
 			else
@@ -427,12 +429,14 @@ namespace AlbeTix.Parse
             int count = m_parsers.Count;
             bool result = true;
 
+            if (count == 0 && callback != null) callback(this, false);
+
             foreach (KeyValuePair<string, global::Parse.ParseObject> pair in m_parsers)
             {
                 Save(pair.Value,
                     (ps, b) =>
                     {
-                        result &= b;
+                        if (!b) result = false;
 
                         if (System.Threading.Interlocked.Increment(ref i) >= count)
                         {
@@ -442,7 +446,7 @@ namespace AlbeTix.Parse
                     });
             }
             
-            return true;
+            return count > 0;
         }
  
         /// <summary>
