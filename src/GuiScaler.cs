@@ -179,12 +179,12 @@ public class GuiScaler : MonoBehaviour
 						minScaleFactor = Mathf.Min(minScaleFactor, spriteScale);
 					} else if (guiComponent.scaleUp)
 					{
-						Vector3 scale = new Vector3(componentBounds.size.x / inside.size.x, componentBounds.size.y / inside.size.y, 1);
+						Vector3 scale = new Vector3(guiComponent.pivot.localScale.x * componentBounds.size.x / inside.size.x, guiComponent.pivot.localScale.y * componentBounds.size.y / inside.size.y, 1);
 						scale.z = guiComponent.pivot.localScale.z;
 						guiComponent.pivot.localScale = scale;
 					} else if (spriteScale > 0 && spriteScale < 1)
 					{
-						Vector3 scale = Vector3.one * spriteScale;
+						Vector3 scale = guiComponent.pivot.localScale * spriteScale;
 						scale.z = guiComponent.pivot.localScale.z;
 						guiComponent.pivot.localScale = scale;
 					}				
@@ -215,7 +215,7 @@ public class GuiScaler : MonoBehaviour
 						minScaleFactor = Mathf.Min(minScaleFactor, spriteScale);
 					} else if ((spriteScale > 0 && spriteScale < 1) || guiComponent.scaleUp)
 					{
-						Vector3 scale = new Vector3(componentBounds.size.x / inside.size.x, componentBounds.size.y / inside.size.y, 1);
+						Vector3 scale = new Vector3(guiComponent.pivot.localScale.x * componentBounds.size.x / inside.size.x, guiComponent.pivot.localScale.y * componentBounds.size.y / inside.size.y, 1);
 						scale.z = guiComponent.pivot.localScale.z;
 						guiComponent.pivot.localScale = scale;
 					}
@@ -230,7 +230,7 @@ public class GuiScaler : MonoBehaviour
 				{
 					if (guiComponent.shareScale)
 					{
-						Vector3 scale = Vector3.one * minScaleFactor;
+						Vector3 scale = guiComponent.pivot.localScale * minScaleFactor;
 						scale.z = guiComponent.pivot.localScale.z;
 						guiComponent.pivot.localScale = scale;
 					}

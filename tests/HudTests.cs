@@ -161,8 +161,12 @@ public class HudTests : EngineTest
 			// Left out of the measure.
 			Sprite(low.pivot, "IgnoreForResize", Vector3.one * 50);
 			Sprite(low.pivot, "Mask", Vector3.one * 50).material = new Material("DepthMask");
-			screen.AddComponent<GuiScaler>().GuiComponents = new List<GuiComponent> { low, wide, fill };
+			GuiScaler scaler = screen.AddComponent<GuiScaler>();
+			scaler.GuiComponents = new List<GuiComponent> { low, wide, fill };
 			screen.SetActive(true);
+			Harness.Frames(1);
+			// Scaling again (the inspector toggle) keeps every size.
+			scaler.debugScale = true;
 			Harness.Frames(1);
 
 			// Both shared groups take the smaller fit (0.5 for 4 x 2 in 3 x 1), even the one that could grow.
