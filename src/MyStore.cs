@@ -559,7 +559,7 @@ public class MyStore : Store
 				// work with the loaded details
 				foreach(OnePF.SkuDetails detail in details)
 				{
-					ProductOpenIAB p = (ProductOpenIAB)FindProduct(detail.Sku);
+					ProductOpenIAB p = (ProductOpenIAB)(FindProduct(detail.Sku) ?? FindProductByIAPId(detail.Sku));
 					p.details = detail;
 				}
 			}
