@@ -48,7 +48,7 @@ public class ReadControls: MonoBehaviour
 		// OnPointerEnded can match.
 		if(_doubleTapTimer > 0)
 		{
-			_doubleTapTimer -= Time.deltaTime;
+			_doubleTapTimer = Mathf.Max(0, _doubleTapTimer - Time.deltaTime);
 		}else
 		{
 			_doubleTapTimer = 0;
@@ -88,6 +88,7 @@ public class ReadControls: MonoBehaviour
 		// A first release opens the window; a second release before it closes raises doubleTap. A
 		// swipe in between clears _doubleTapAvailable, so that release neither opens nor completes
 		// a double tap.
+		OnPointerDown(position); 
 		if(_doubleTapTimer == 0 && _doubleTapAvailable)
 		{
 			_doubleTapTimer = MaxTouchDoubleTapTimer;
@@ -97,7 +98,6 @@ public class ReadControls: MonoBehaviour
 			cControls.doubleTap = true;
 		}
 		_doubleTapAvailable = true;
-		OnPointerDown(position); 
 		_firstTouched = false;
 	}
 	
