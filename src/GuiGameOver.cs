@@ -217,6 +217,7 @@ public class GuiGameOver : MonoBehaviour {
 
 	private void OnPointerBegan(Vector3 position)
 	{
+		_buttonBeganPressed = null;
 		RaycastHit rayCastHit = new RaycastHit();
 		if (Physics.Raycast(_camera.ScreenPointToRay(position), out rayCastHit, 20f, _layer)){
 			_buttonBeganPressed = rayCastHit.transform.gameObject;

@@ -259,7 +259,7 @@ public class GuiStore : MonoBehaviour {
 			this.text_cant_rubies.text = MyStore.Instance.FindProduct("keys").stock.ToString();
 		}
 		
-		// Upgrade prices are only written while the upgrades tab is the one shown.
+		// Here upgrade prices are only written while the upgrades tab is the one shown.
 		if(this.tabUpgrades.activeSelf && !this.tabStore.activeSelf){
 			showPowerUpPrices();
 		}
@@ -386,6 +386,7 @@ public class GuiStore : MonoBehaviour {
 		
 	void OnPointerBegan(Vector3 position)
 	{
+		_buttonBeganPressed = null;
 		RaycastHit hit = new RaycastHit();
 		
 		// Only colliders on _layer within 20 units count. The hit object is remembered so the
@@ -762,11 +763,7 @@ public class GuiStore : MonoBehaviour {
 			spr_progressBoardBars[i].SetActive(true);
 		}
 		
-		this.text_price_jetpack.text = MyStore.Instance.FindProductPowerUpUpgrade(ePowerUpType.jetpack).Price.ToString();
-		this.text_price_magnet.text = MyStore.Instance.FindProductPowerUpUpgrade(ePowerUpType.magnet).Price.ToString();
-		this.text_price_shoes.text = MyStore.Instance.FindProductPowerUpUpgrade(ePowerUpType.shoes).Price.ToString();
-		this.text_price_multiplier.text = MyStore.Instance.FindProductPowerUpUpgrade(ePowerUpType.scoremultiplier).Price.ToString();
-		this.text_price_upgrade_board.text = MyStore.Instance.FindProductPowerUpUpgrade(ePowerUpType.board).Price.ToString();
+		showPowerUpPrices();
 	}
 	
 	/// <summary>

@@ -95,6 +95,7 @@ public class GuiUnlockCharacter : MonoBehaviour
 	
 	void OnPointerBegan(Vector3 position)
 	{
+		_buttonBeganPressed = null;
 		RaycastHit hit = new RaycastHit();
 		
 		if (Physics.Raycast(_camera.ScreenPointToRay(position), out hit, 20, _layer))
