@@ -69,11 +69,11 @@ public class ButtonEffect : MonoBehaviour
             {
                 if (accumTime < 1)
                 {
-                    SetButtonSpriteRenderersColor(_ColorStay, _ColorRelease, accumTime);
-                    SetButtonTextMeshsColor(_ColorStay, _ColorRelease, accumTime);
                     // accumTime runs from 0 to 1 over TimeInSeconds. With the default 0.5 it takes
                     // 0.5 s, and 0 would divide by zero.
                     accumTime += (Time.deltaTime / TimeInSeconds);
+                    SetButtonSpriteRenderersColor(_ColorStay, _ColorRelease, accumTime);
+                    SetButtonTextMeshsColor(_ColorStay, _ColorRelease, accumTime);
                 }
             }
             else

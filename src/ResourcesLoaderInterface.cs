@@ -35,7 +35,8 @@ public class ResourcesLoaderInterface : MonoBehaviour
         state = 0;
         // Writes to the shared material asset, so every user of this material sees the same width.
         _progressBar.SetFloat("_Width", state * 0.1f);
-        text.text = (state * 10).ToString() + " %";
+        if (text != null)
+            text.text = (state * 10).ToString() + " %";
     }
 
     // Update is called once per frame
