@@ -178,20 +178,20 @@ namespace AlbeTix.Store
 				return false;
 			}
 			
-			//StreamReader is used if a file has been found and prepare it for the load.
-			StreamReader sr = new StreamReader(filePath);
-			
-            //Carga hacia la variable del JSON
-            m_root = JSON.Parse(sr.ReadToEnd());
-            if(m_root != null)
-            {
-                m_currencies = m_root["Currencies"];
-                m_products = m_root["Products"];
-            }
-			
-			sr.Close();
+			//StreamReader is used if a file has been found and prepare it for the load; the using block closes it.
+			using (StreamReader sr = new StreamReader(filePath))
+			{
+	            //Carga hacia la variable del JSON; a file that does not parse leaves the data as it was.
+	            JSONNode root = JSON.Parse(sr.ReadToEnd());
+	            if(root != null)
+	            {
+	                m_root = root;
+	                m_currencies = m_root["Currencies"];
+	                m_products = m_root["Products"];
+	            }
 
-			return true;
+				return root != null;
+			}
 		}
 			
 		/// <summary>
@@ -203,12 +203,13 @@ namespace AlbeTix.Store
 			//StreamWriter . This creates a new file on filesystem.
 			//It can be modified to overwrite data, this can be done through the "Application.persistentDataPath".
 			string path = Path.Combine(Application.persistentDataPath, m_filePath);
-			StreamWriter sw = new StreamWriter(path);
-			
-			sw.Write(m_root.ToString());
-			
-			//StreamWriter needs to be closed in order to work properly.
-			sw.Close();
+			string data = m_root.ToString();
+
+			//StreamWriter needs to be closed in order to work properly: the using block closes it.
+			using (StreamWriter sw = new StreamWriter(path))
+			{
+				sw.Write(data);
+			}
 			
 			return true;
 		}
