@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 18: cloud storage through Parse, signed in with Facebook.
+/// Cloud storage through Parse, signed in with Facebook.
 /// </summary>
 public class CloudStorageTests : EngineTest
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 1 (loading screen), job 2 (the in-game scene: Game) and job 7 (tutorial).
+/// The loading screen, the in-game scene (Game) and the tutorial.
 /// </summary>
 public class GameFlowTests : EngineTest
 {

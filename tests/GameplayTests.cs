@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 4 (coins), job 5 (the bus obstacle) and job 6 (swipe controls), in the in-game scene.
+/// Coins, the bus obstacle and the swipe controls, in the in-game scene.
 /// </summary>
 public class GameplayTests : EngineTest
 {
@@ -49,7 +49,7 @@ public class GameplayTests : EngineTest
 		return bus;
 	}
 
-	#region Job 4: coins
+	#region Coins
 	[Fact]
 	public void SpawnerLaysALineThatThePlayerCollectsWithASparkle()
 	{
@@ -139,7 +139,7 @@ public class GameplayTests : EngineTest
 	}
 	#endregion
 
-	#region Job 5: the bus
+	#region The bus
 	[Fact]
 	public void BusSnapsToItsLaneAndGroundAndMovesOnlyInPlay()
 	{
@@ -192,7 +192,7 @@ public class GameplayTests : EngineTest
 	}
 	#endregion
 
-	#region Job 6: swipe controls
+	#region Swipe controls
 	static readonly Vector3 s_start = new Vector3(400, 240, 0);
 
 	static void Clear()

@@ -6,7 +6,7 @@ using Xunit;
 using static GameplayTests;
 
 /// <summary>
-/// Job 3 (the HUD) and job 12 (screen layout: GuiScaler on the HUD and on other groups).
+/// The HUD and the screen layout (GuiScaler on the HUD and on other groups).
 /// </summary>
 public class HudTests : EngineTest
 {
@@ -35,7 +35,7 @@ public class HudTests : EngineTest
 		return Array.FindAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "Stars(Clone)").Length;
 	}
 
-	#region Job 3: HUD
+	#region HUD
 	[Fact]
 	public void HudShowsTheRunAndCountsDownToTheBestScoreThenCelebratesOnce()
 	{
@@ -105,7 +105,7 @@ public class HudTests : EngineTest
 	}
 	#endregion
 
-	#region Job 12: screen layout
+	#region Screen layout
 	[Fact]
 	public void HudGroupsArePlacedAndFittedInTheirCornersOfTheView()
 	{

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 13: the game's store (MyStore).
+/// The game's store (MyStore).
 /// </summary>
 public class MyStoreTests : EngineTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 14 (surprises and daily gifts, SurpriseManager) and job 15 (promotions, PromotionHandler).
+/// Surprises and daily gifts (SurpriseManager), and promotions (PromotionHandler).
 /// </summary>
 public class RewardsTests : EngineTest
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 8 (game over screen), job 9 (free coins popup) and job 11 (unlock character screen).
+/// The game over screen, the free coins popup and the unlock character screen.
 /// </summary>
 public class ScreenTests : EngineTest
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 16 (the store library) and job 17 (billing transaction).
+/// The store library and the billing transaction.
 /// </summary>
 public class StoreLibraryTests : EngineTest
 {

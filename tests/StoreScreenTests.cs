@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 10: the store screen (GuiStore with DragStore, ButtonProductIAP, ButtonVideo, ButtonEffect).
+/// The store screen (GuiStore with DragStore, ButtonProductIAP, ButtonVideo, ButtonEffect).
 /// </summary>
 public class StoreScreenTests : EngineTest
 {
