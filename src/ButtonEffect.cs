@@ -95,11 +95,10 @@ public class ButtonEffect : MonoBehaviour
         RaycastHit hitInfo = new RaycastHit();
         // Hits are limited to 20 units and to _layer, so only this button's collider on that layer
         // counts.
-        if (Physics.Raycast(_camera.ScreenPointToRay(pointer), out hitInfo, 20f,(int)_layer))
+        if (Physics.Raycast(_camera.ScreenPointToRay(pointer), out hitInfo, 20f, _layer))
         {
 
-            GameObject objeto = hitInfo.transform.gameObject;
-            if (objeto == gameObject)
+            if (hitInfo.transform.gameObject == gameObject)
             {
                 SetButtonSpriteRenderersColor(_ColorRelease,_ColorPressed, 1);
                 SetButtonTextMeshsColor(_ColorRelease, _ColorPressed, 1);
@@ -117,11 +116,10 @@ public class ButtonEffect : MonoBehaviour
     private void OnPointerStay(Vector3 pointer)
     {
         RaycastHit hitInfo = new RaycastHit();
-        if (Physics.Raycast(_camera.ScreenPointToRay(pointer), out hitInfo, 20f, (int)_layer))
+        if (Physics.Raycast(_camera.ScreenPointToRay(pointer), out hitInfo, 20f, _layer))
         {
 
-            GameObject objeto = hitInfo.transform.gameObject;
-            if (objeto == gameObject)
+            if (hitInfo.transform.gameObject == gameObject)
             {
                 SetButtonSpriteRenderersColor(_ColorPressed, _ColorStay, 1);
                 SetButtonTextMeshsColor(_ColorPressed, _ColorStay, 1);
@@ -169,15 +167,15 @@ public class ButtonEffect : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            OnPointerPressed((Vector3)Input.mousePosition);
+            OnPointerPressed(Input.mousePosition);
         }
         else if (Input.GetMouseButton(0))
         {
-            OnPointerStay((Vector3)Input.mousePosition);
+            OnPointerStay(Input.mousePosition);
         }
         else if (Input.GetMouseButtonUp(0))
         {
-            OnPointerRelease((Vector3)Input.mousePosition);
+            OnPointerRelease(Input.mousePosition);
         }
     }
 

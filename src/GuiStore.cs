@@ -333,7 +333,7 @@ public class GuiStore : MonoBehaviour {
 	/// </summary>
 	string GetPointLanguageDecimal(string value)
 	{
-		string newString = value.ToString();
+		string newString = value;
 		if(BxAds.GetInstance().GetApplicationLanguaje() == "es")
 		{
 			newString = value.Replace(".", ",");

@@ -82,7 +82,7 @@ public class LabelsHud : MonoBehaviour
 			_labelBestScore.text = GetPointLanguage(_bestScore - _game.getScore());
 		}else if(_labelBestScore.transform.parent.gameObject.activeSelf)
 		{
-			_labelDistance.gameObject.transform.parent.gameObject.animation.Play("BestScore");
+			_labelDistance.transform.parent.gameObject.animation.Play("BestScore");
 			Stars();
 			// Two star bursts, the second 0.3 s later, each at a random roll.
 			Invoke("Stars", 0.3f);

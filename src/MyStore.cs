@@ -311,15 +311,13 @@ public class MyStore : Store
 	//uses a power up. Reduces the product stock by 1
 	public bool useProduct(string pId)
 	{
-		bool result = Take(FindProduct(pId), 1);
-		return result;
+		return Take(FindProduct(pId), 1);
 	}
 
 	//uses a product. Reduces the product stock by pCant
 	public bool useProduct(string pId, int pCant)
 	{
-		bool result = Take(FindProduct(pId), pCant);
-		return result;
+		return Take(FindProduct(pId), pCant);
 	}
 
 	//buys the unlock all product and unlock or gives everything
@@ -579,8 +577,7 @@ public class MyStore : Store
 	//Find IAP Product by its IAP ID
 	public ProductOpenIAB FindProductIAPByIapId(string id)
 	{
-		Product product = FindProductByIAPId (id);
-		return (ProductOpenIAB)product;
+		return (ProductOpenIAB)FindProductByIAPId (id);
 	}
 
 	//Find all IAP Products

@@ -146,12 +146,12 @@ public class PromotionHandler : MonoBehaviour
 
     public bool existsOfferBoard()
     {
-        return m_promotedBoards.Count > 0 ? true : false;
+        return m_promotedBoards.Count > 0;
     }
 
     public bool existsOfferCharacter()
     {
-        return m_promotedCharacters.Count > 0 ? true : false;
+        return m_promotedCharacters.Count > 0;
     }
 
     /// <summary>

@@ -202,8 +202,7 @@ namespace AlbeTix.Store
 			if(obj is Product)
 			{
 				Product p2 = (Product)obj;
-				bool equal = p2.id.Equals(this.id);
-				return equal;
+				return p2.id.Equals(this.id);
 			}
 
 			return base.Equals (obj);
