@@ -218,7 +218,7 @@ public class SurpriseManager
         ProductBoard tempP;
 
         // Scans the board ids 0 to 27 and keeps those with zero stock.
-        for (int board = 0; board < 28; board++)
+        for (int board = 0; board < (int)eBoardType.max; board++)
         {
             tempP = MyStore.Instance.FindProductBoard((eBoardType)board);
             if (tempP.stock == 0)
