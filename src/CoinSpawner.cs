@@ -67,30 +67,30 @@ public class CoinSpawner : MonoBehaviour {
 		}
 
 		
-		GameObject COINCONTROLLER;
+		GameObject coin;
 		if(AllLanes)
 		{
-			COINCONTROLLER = Game.Instance.getCoinPool().getCoin();
-			COINCONTROLLER.transform.position = _coinsPosition;
-			COINCONTROLLER.transform.eulerAngles = _rotation;
-			COINCONTROLLER.transform.parent = _coins.transform;
+			coin = Game.Instance.getCoinPool().getCoin();
+			coin.transform.position = _coinsPosition;
+			coin.transform.eulerAngles = _rotation;
+			coin.transform.parent = _coins.transform;
 
-			COINCONTROLLER = Game.Instance.getCoinPool().getCoin();
-			COINCONTROLLER.transform.position = _coinsPosition + Vector3.left * 3.1666667f;
-			COINCONTROLLER.transform.eulerAngles = _rotation;
-			COINCONTROLLER.transform.parent = _coins.transform;
+			coin = Game.Instance.getCoinPool().getCoin();
+			coin.transform.position = _coinsPosition + Vector3.left * 3.1666667f;
+			coin.transform.eulerAngles = _rotation;
+			coin.transform.parent = _coins.transform;
 
-			COINCONTROLLER = Game.Instance.getCoinPool().getCoin();
-			COINCONTROLLER.transform.position = _coinsPosition + Vector3.right * 3.1666667f;
-			COINCONTROLLER.transform.eulerAngles = _rotation;
-			COINCONTROLLER.transform.parent = _coins.transform;
+			coin = Game.Instance.getCoinPool().getCoin();
+			coin.transform.position = _coinsPosition + Vector3.right * 3.1666667f;
+			coin.transform.eulerAngles = _rotation;
+			coin.transform.parent = _coins.transform;
 		}
 		else
 		{
-			COINCONTROLLER = Game.Instance.getCoinPool().getCoin();
-			COINCONTROLLER.transform.position = _coinsPosition;
-			COINCONTROLLER.transform.eulerAngles = _rotation;
-			COINCONTROLLER.transform.parent = _coins.transform;
+			coin = Game.Instance.getCoinPool().getCoin();
+			coin.transform.position = _coinsPosition;
+			coin.transform.eulerAngles = _rotation;
+			coin.transform.parent = _coins.transform;
 		}
 
 		

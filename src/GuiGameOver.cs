@@ -257,13 +257,13 @@ public class GuiGameOver : MonoBehaviour {
 
 	//If the player wants to get back to the menu
 	private void MainMenu(){
-		ePlayerLikeState plugrate_Default = Configuration.Instance.getPlayerLikeGame();
+		ePlayerLikeState playerLikeState = Configuration.Instance.getPlayerLikeGame();
 		bool showRate = false; 
 		
 		// The rate prompt shows only if the player has not rated yet, has played at least
 		// showRateRuns runs (default 6), and it has been shown no more than ShowRateCount times
 		// (default 1).
-		if (plugrate_Default == ePlayerLikeState.none && Configuration.Instance.getGameRun() >=BxAds.GetInstance().GetIntProperty("showRateRuns", 6) && Configuration.Instance.GuiRateShowedTimes <= BxAds.GetInstance().GetIntProperty("ShowRateCount", 1)){
+		if (playerLikeState == ePlayerLikeState.none && Configuration.Instance.getGameRun() >=BxAds.GetInstance().GetIntProperty("showRateRuns", 6) && Configuration.Instance.GuiRateShowedTimes <= BxAds.GetInstance().GetIntProperty("ShowRateCount", 1)){
 			showRate = true;
 		}
 		

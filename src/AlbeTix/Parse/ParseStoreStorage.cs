@@ -22,7 +22,7 @@ namespace AlbeTix.Parse
         [SerializeField] string m_separator = string.Empty;
 
         // Members (private).
-        Parser m_storage;
+        Parser m_parser;
         #endregion
 
         //
@@ -43,16 +43,16 @@ namespace AlbeTix.Parse
         {
             get
             {
-                if (m_storage == null)
+                if (m_parser == null)
                 {
-                    m_storage = new Parser();
+                    m_parser = new Parser();
                 }
 
-                return m_storage;
+                return m_parser;
             }
             set
             {
-                m_storage = value;
+                m_parser = value;
             }
         }
         #endregion
@@ -100,11 +100,11 @@ namespace AlbeTix.Parse
 
                     if (parser.KeyExists(key))
                     {
-                        string test = parser.GetString(key, string.Empty);
+                        string value = parser.GetString(key, string.Empty);
 
-                        if (test != string.Empty)
+                        if (value != string.Empty)
                         {
-                            storage.Add(pair.Key, test);
+                            storage.Add(pair.Key, value);
                         }
                         else
                         {
@@ -158,11 +158,11 @@ namespace AlbeTix.Parse
                     
                     if (parser.KeyExists(key))
                     {
-                        string test = parser.GetString(key, string.Empty);
+                        string value = parser.GetString(key, string.Empty);
                         
-                        if (test != string.Empty)
+                        if (value != string.Empty)
                         {
-                            storage.Add(pair.Key, test);
+                            storage.Add(pair.Key, value);
                         }
                         else
                         {

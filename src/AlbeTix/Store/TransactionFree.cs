@@ -21,10 +21,10 @@ namespace AlbeTix.Store
 		/// </summary>
 		bool m_buyOnce;
 
-		public TransactionFree(float stock,Product Product,bool buyOnce)
+		public TransactionFree(float stock,Product product,bool buyOnce)
 		{
 			this.stock = stock;
-			this.product = Product;
+			this.product = product;
 			this.buyOnce = buyOnce;
 		}
 
